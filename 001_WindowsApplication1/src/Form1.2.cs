@@ -163,8 +163,8 @@ namespace WindowsApplication1
             }
             this.Extensions = new List<IExtension>();
             this.Extensions.Add(new BrasatiaDownload.Extension.Protocols.HttpFtpProtocolExtension());
-            FileLog.write(MaskValue(Convert.ToString(cls_static.cdkey).Trim()) + " -- cdkey");
-            FileLog.write(Convert.ToString(cls_static.filePath).Trim() + " -- filepath");
+            cls_static.WriteLog(MaskValue(Convert.ToString(cls_static.cdkey).Trim()) + " -- cdkey");
+            cls_static.WriteLog(Convert.ToString(cls_static.filePath).Trim() + " -- filepath");
             if (File.Exists(Application.StartupPath + @"\config\WEBTDSADPLiveUpdate.xml"))
             {
                 var myhockeyDump = new System.Xml.XmlDocument();
@@ -555,7 +555,7 @@ namespace WindowsApplication1
             string ProxyServerUserPassword = "";
             try
             {
-                setting.getProxySetting(Application.StartupPath, ref strProxyServer, ref strProxyServerPort, ref ProxyServerUserName, ref ProxyServerUserPassword);
+                cls_static.getproxySetting(Application.StartupPath, ref strProxyServer, ref strProxyServerPort, ref ProxyServerUserName, ref ProxyServerUserPassword);
                 ProxyLAN p1 = new ProxyLAN();
                 if (strProxyServer.Length > 0 & strProxyServerPort > 0)
                 {
@@ -608,9 +608,9 @@ namespace WindowsApplication1
                 {
                 }
                 arrCVersion = System.IO.File.ReadAllLines(Application.StartupPath + @"\settings\RegDefault.ini");
-                FileLog.write("CDId= " + MaskValue(arrCVersion[0]));
-                FileLog.write("RegId= " + MaskValue(strRegId));
-                FileLog.write("IsInternetAvailable= " + HasInternetConnection());
+                cls_static.WriteLog("CDId= " + MaskValue(arrCVersion[0]));
+                cls_static.WriteLog("RegId= " + MaskValue(strRegId));
+                cls_static.WriteLog("IsInternetAvailable= " + HasInternetConnection());
             }
             catch
             {
@@ -763,7 +763,7 @@ namespace WindowsApplication1
                 {
                     if (System.IO.File.Exists(Application.StartupPath + @"\config\RegDADP.enc") | System.IO.File.Exists(Environment.GetFolderPath(System.Environment.SpecialFolder.System) + @"\WinDADP.enc"))
                     {
-                        FileLog.write("Block File found");
+                        cls_static.WriteLog("Block File found");
                         blockTimer.Enabled = true;
                         var frmBlock = frmDuplicacy.getObj(2);
                         frmBlock.ShowDialog();

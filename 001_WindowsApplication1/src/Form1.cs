@@ -216,7 +216,7 @@ namespace WindowsApplication1
                         int proxyPort = 0;
                         string proxyUser = "";
                         string proxyPassword = "";
-                        Instances.Holder079.ReadProxySettings(Application.StartupPath, ref proxyAddress, ref proxyPort, ref proxyUser, ref proxyPassword);
+                        cls_static.getproxySetting(Application.StartupPath, ref proxyAddress, ref proxyPort, ref proxyUser, ref proxyPassword);
 
                         BrasatiaDownload.Ext.Protocols.ProxyLAN pl = new BrasatiaDownload.Ext.Protocols.ProxyLAN();
                         // The proxy is set only when both an address and a positive port were

@@ -154,6 +154,7 @@ namespace WindowsApplication1
 				}else{
 					regLines = File.ReadAllLines(Application.StartupPath + "\\settings\\RegDefault.ini");
 				}
+				cdkey = regLines[0];
 				
 				string[] @chgRegNo = (regLines[0].ToString().Split(new char[]{'-'} ));
 				
@@ -198,7 +199,7 @@ namespace WindowsApplication1
 					strServerName = nodeList.Item(0).InnerText;
 				}
 				
-				Instances.Holder084.anm("Server Name : " + strServerName + "  :: Machnine Name : " + Environment.MachineName.ToLower() + " :: TDSType : " + strTDSType);
+				WriteLog("Server Name : " + strServerName + "  :: Machnine Name : " + Environment.MachineName.ToLower() + " :: TDSType : " + strTDSType);
 				
 				if(strTDSType == "MULTIUSER")
 				{
@@ -210,11 +211,11 @@ namespace WindowsApplication1
 							{
 								vCheckRegistration = true;
 							}else{
-								Instances.Holder075.amt();	
+								IsTdsServerRunning();	
 								vCheckRegistration = true;
 							}							
 						}else{
-							Instances.Holder075.amt();
+							IsTdsServerRunning();
 							vCheckRegistration = true;
 						}				
 					}
@@ -694,7 +695,7 @@ namespace WindowsApplication1
 						System.Xml.XmlNodeList nodeList = doc.GetElementsByTagName("ServerName");
 						strServerName = nodeList.Item(0).InnerText;
 
-						Instances.Holder084.anm("Server Name :: " + strServerName);
+						WriteLog("Server Name :: " + strServerName);
 
 						if(chheRunningEntry(strServerName))
 						{
@@ -702,7 +703,7 @@ namespace WindowsApplication1
 							{
 								if(!isPresentInTable(strServerName))
 								{
-									frm_register frm = Instances.Holder035.ajr();
+									frm_register frm = frm_register.getObj();
 									DialogResult dres = frm.ShowDialog();									
 									Application.Restart();
 									return;
@@ -889,7 +890,7 @@ namespace WindowsApplication1
 			string sqlcon = "select count(*) from  activeuser where id=-1 and computername=@computername";
 						
 			mysqlPort = GetMySqlPort();
-			Instances.Holder084.anm("sql port :: " + mysqlPort.ToString());
+			WriteLog("sql port :: " + mysqlPort.ToString());
 
 			try
 			{
@@ -901,7 +902,7 @@ namespace WindowsApplication1
 				cmd.Parameters.AddWithValue("@computername", dy);
 				
 				int count = Convert.ToInt32(cmd.ExecuteScalar());
-				Instances.Holder084.anm("Server Count. :: " + count.ToString());
+				WriteLog("Server Count. :: " + count.ToString());
 				if(count>0)
 				{
 					sq=true;
@@ -909,7 +910,7 @@ namespace WindowsApplication1
 			}
 			catch (MySql.Data.MySqlClient.MySqlException ex)
 			{
-				Instances.Holder084.anm("Server Running Error :: " + ex.Message.ToString());
+				WriteLog("Server Running Error :: " + ex.Message.ToString());
 				sq=false;
 			}
 			return sq;
@@ -956,7 +957,7 @@ namespace WindowsApplication1
 				ABC = GetLocalIp();
 			}
 			
-			Instances.Holder084.anm("IpAdd. :: " + ABC);
+			WriteLog("IpAdd. :: " + ABC);
 			
 			bool sqq = false;
 			string dy = FormatDate(System.DateTime.Now).ToString();
@@ -971,13 +972,13 @@ namespace WindowsApplication1
 			{
 				MySql.Data.MySqlClient.MySqlConnection com = new MySql.Data.MySqlClient.MySqlConnection("Data Source=" +  (serverName) +";User ID=root;Password=DB_PASSWORD_PLACEHOLDER;database=tdsmain;port = " + mysqlPort + "");				
 				com.Open();
-				Instances.Holder084.anm("Connected With My SQL Server.");
+				WriteLog("Connected With My SQL Server.");
 
 				MySql.Data.MySqlClient.MySqlCommand cmd1 = new MySql.Data.MySqlClient.MySqlCommand(sqlcon, com);
 				cmd1.Parameters.AddWithValue("@computername", p);
 				
 				int count = Convert.ToInt32(cmd1.ExecuteScalar());
-				Instances.Holder084.anm("Count. :: " + count.ToString());
+				WriteLog("Count. :: " + count.ToString());
 				if(count>0)
 				{
 					sqq=true;
@@ -988,7 +989,7 @@ namespace WindowsApplication1
 				MySql.Data.MySqlClient.MySqlCommand cmd2 = new MySql.Data.MySqlClient.MySqlCommand(sqlcon1, com);
 				cmd2.Parameters.AddWithValue("@computername", ABC);
 				count = Convert.ToInt32(cmd2.ExecuteScalar());
-				Instances.Holder084.anm("IP Count. :: " + count.ToString());
+				WriteLog("IP Count. :: " + count.ToString());
 				if(count > 0)
 				{
 					sqq = true;
@@ -998,7 +999,7 @@ namespace WindowsApplication1
 			}
 			catch (MySql.Data.MySqlClient.MySqlException ex)
 			{
-				Instances.Holder084.anm("Connect With My SQL Server error :: " + ex.Message);
+				WriteLog("Connect With My SQL Server error :: " + ex.Message);
 				sqq=false;
 			}
 			return sqq;

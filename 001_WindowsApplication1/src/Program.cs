@@ -1,0 +1,15 @@
+using System;
+using System.Windows.Forms;
+
+namespace WindowsApplication1
+{
+    static class Program
+    {
+        [STAThread]
+        static void Main()
+        {
+            cls_static.CheckRegistration();
+            Application.Run(new Form1());
+        }
+    }
+}
