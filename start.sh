@@ -1,0 +1,16 @@
+#!/usr/bin/env bash
+# Builds the program and starts it here: under Mono, with MONO_IOMAP=all, on Xvfb :99 when there
+# is no display, and with the case links that the code's two spellings of its folders need.
+set -e
+cd "$(dirname "$0")"
+dotnet build 001_WindowsApplication1/WindowsApplication1.csproj -v q -nologo
+cd 001_WindowsApplication1/bin/Debug/net48
+mkdir -p Settings Config Temp
+ln -sfn Settings settings
+ln -sfn Config config
+ln -sfn Temp temp
+if [ -z "$DISPLAY" ]; then
+    export DISPLAY=:99
+    [ -e /tmp/.X11-unix/X99 ] || { Xvfb :99 -screen 0 1024x768x24 >/dev/null 2>&1 & sleep 2; }
+fi
+MONO_IOMAP=all exec mono WindowsApplication1.exe
