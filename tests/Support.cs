@@ -58,7 +58,7 @@ namespace Tests
         }
 
         // Runs act on this thread; each message box that comes up is answered with the button
-        // named answer, each block dialog is hidden, and their texts are returned in order.
+        // named answer, each block dialog is hidden, not closed, and their texts are returned in order.
         public static List<string> Dialogs(Action act, string answer = "OK")
         {
             var seen = new List<string>();
@@ -75,6 +75,8 @@ namespace Tests
                     else if (form is frmDuplicacy && form.Visible)
                     {
                         seen.Add(form.Controls["messageLabel"].Text);
+                        // Under Mono hiding a modal form closes it, and closing it ends the program.
+                        form.FormClosing += (o, c) => c.Cancel = true;
                         form.Hide();
                     }
                 }
