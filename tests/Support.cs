@@ -49,7 +49,7 @@ namespace Tests
             {
                 Directory.Delete(Path.Combine(Dir, "TempADP"), true);
             }
-            foreach (string file in new[] { Path.Combine(Dir, "logADP.txt"), Path.Combine(Dir, "direct.txt"), "/WinADP.enc", "/WinDADP.enc" })
+            foreach (string file in new[] { Path.Combine(Dir, "logADP.txt"), Path.Combine(Dir, "direct.txt"), Path.Combine(Dir, "noIP.txt"), "/WinADP.enc", "/WinDADP.enc" })
             {
                 File.Delete(file);
             }

@@ -35,7 +35,6 @@ namespace Tests
             Sql("DELETE FROM activeuser WHERE id = -1 OR computername = @v", Environment.MachineName);
             Sql("DELETE FROM bankdata WHERE bankname LIKE @v", "ServerActive%");
             db.Close();
-            System.IO.File.Delete(System.IO.Path.Combine(Dir, "noIP.txt"));
             base.Dispose();
         }
 
