@@ -66,6 +66,9 @@ namespace Tests
             // Deducted in the month of payment: the whole delay is the deposit's.
             Assert.Equal(new[] { "delaydeduction = 0", "delaydeposit = 3" },
                 Delay(new DateTime(2024, 1, 10), new DateTime(2024, 1, 20), new DateTime(2024, 3, 8)));
+            // Across the turn of the year: November to February is 4 months, December to February 3.
+            Assert.Equal(new[] { "delaydeduction = 1", "delaydeposit = 3" },
+                Delay(new DateTime(2023, 11, 10), new DateTime(2023, 12, 20), new DateTime(2024, 2, 5)));
         }
 
         [Fact]

@@ -29,17 +29,19 @@ namespace WindowsApplication1
                 string Postfix = "<CHALLAN_HASH_SUFFIX>";
                 var DepositAmountToString = Strings.Format(DepositAmountAsPerChallan, ".00");
                 var strAppendChallanDetailsInStream = EncryptKey + BankBranchCode + DateOfChallanNo + BankChallanNo + TAN + DepositAmountToString + Postfix;
-                var objReadFile = new StreamReader(CsiFilePath);
-                var CsiFileHeader = objReadFile.ReadLine();
-                var s = GetMd5Hash(MD5.Create(), strAppendChallanDetailsInStream);
-                while (objReadFile.Peek() != -1)
+                using (var objReadFile = new StreamReader(CsiFilePath))
                 {
-                    if (objReadFile.ReadLine() == s)
+                    var CsiFileHeader = objReadFile.ReadLine();
+                    var s = GetMd5Hash(MD5.Create(), strAppendChallanDetailsInStream);
+                    while (objReadFile.Peek() != -1)
                     {
-                        return true;
+                        if (objReadFile.ReadLine() == s)
+                        {
+                            return true;
+                        }
                     }
+                    objReadFile.Close();
                 }
-                objReadFile.Close();
             }
             catch (Exception ex)
             {
@@ -90,7 +92,7 @@ namespace WindowsApplication1
             {
                 var PreToDate = this.depositDatePicker.Value;
                 var dtg = this.depositDatePicker.Value;
-                int months = dtg.Month - this.fromDatePicker.Value.Month + 1;
+                int months = (dtg.Year - this.fromDatePicker.Value.Year) * 12 + dtg.Month - this.fromDatePicker.Value.Month + 1;
                 int delaydeposit = 0;
                 int delaydeduction = 0;
                 if (dtmTo.Month == dtmFromMonth.Month && dtmTo.Year == dtmFromMonth.Year)
@@ -105,7 +107,7 @@ namespace WindowsApplication1
                     }
                     else
                     {
-                        delaydeposit = (PreToDate.Month - dtmTo.Month + 1);
+                        delaydeposit = ((PreToDate.Year - dtmTo.Year) * 12 + PreToDate.Month - dtmTo.Month + 1);
                         months = months - delaydeposit;
                         delaydeduction = months;
                     }
@@ -880,7 +882,7 @@ namespace WindowsApplication1
 
                     try
                     {
-                        port = Convert.ToInt16(sereader.SelectSingleNode("root/port").InnerXml);
+                        port = Convert.ToInt32(sereader.SelectSingleNode("root/port").InnerXml);
                     }
                     catch (Exception)
                     {

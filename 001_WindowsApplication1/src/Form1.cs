@@ -187,6 +187,10 @@ namespace WindowsApplication1
             {
                 isFileExist = false;
             }
+            finally
+            {
+                ping1.Dispose();
+            }
 
             if (isFileExist == false)
             {

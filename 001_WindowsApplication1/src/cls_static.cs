@@ -103,7 +103,7 @@ namespace WindowsApplication1
     			
     				try
     				{
-    					port = Convert.ToInt16(doc.SelectSingleNode("root/port").InnerXml);
+    					port = Convert.ToInt32(doc.SelectSingleNode("root/port").InnerXml);
     				}
     				catch (Exception ex)
     				{
