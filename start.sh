@@ -3,8 +3,8 @@
 # is no display, and with the case links that the code's two spellings of its folders need.
 set -e
 cd "$(dirname "$0")"
-dotnet build 001_WindowsApplication1/WindowsApplication1.csproj -v q -nologo
-cd 001_WindowsApplication1/bin/Debug/net48
+dotnet build WindowsApplication1/WindowsApplication1.csproj -v q -nologo
+cd WindowsApplication1/bin/Debug/net48
 mkdir -p Settings Config Temp
 ln -sfn Settings settings
 ln -sfn Config config
