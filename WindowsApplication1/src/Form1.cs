@@ -63,11 +63,11 @@ namespace WindowsApplication1
         }
 
         /// <summary>
-        /// Despite the name, this returns days since the deadline for the quarter in table 1, row
+        /// Returns the days since the deadline for the quarter in table 1, row
         /// 0. The value is positive once the deadline has passed, negative before it and 0 on the
         /// day. A Period other than Q1 to Q4 leaves the duration empty, so 0 is returned.
         /// </summary>
-        private double DaysUntilDeadline()
+        private double DaysSinceDeadline()
         {
             TimeSpan duration = new TimeSpan();
     
@@ -77,14 +77,14 @@ namespace WindowsApplication1
                 // other type gets the 15th.
                 if ((dataSet.Tables[1].Rows[0]["UploaderType"].ToString().ToLower() == "a") || (dataSet.Tables[1].Rows[0]["UploaderType"].ToString().ToLower() == "s"))
                 {
-                    DateTime q1end = new DateTime(Convert.ToInt16(dataSet.Tables[1].Rows[0]["FinancialYear"].ToString().Substring(0, 4)), 7, 30);
+                    DateTime deadline = new DateTime(Convert.ToInt16(dataSet.Tables[1].Rows[0]["FinancialYear"].ToString().Substring(0, 4)), 7, 30);
                     // Both sides are midnight dates, so TotalDays is always a whole number.
-                    duration = (DateTime.Now.Date - q1end);
+                    duration = (DateTime.Now.Date - deadline);
                 }
                 else
                 {
-                    DateTime q1end = new DateTime(Convert.ToInt16(dataSet.Tables[1].Rows[0]["FinancialYear"].ToString().Substring(0, 4)), 7, 15);
-                    duration = (DateTime.Now.Date - q1end);
+                    DateTime deadline = new DateTime(Convert.ToInt16(dataSet.Tables[1].Rows[0]["FinancialYear"].ToString().Substring(0, 4)), 7, 15);
+                    duration = (DateTime.Now.Date - deadline);
                 }
             }
 
@@ -92,13 +92,13 @@ namespace WindowsApplication1
             {
                 if ((dataSet.Tables[1].Rows[0]["UploaderType"].ToString().ToLower() == "a") || (dataSet.Tables[1].Rows[0]["UploaderType"].ToString().ToLower() == "s"))
                 {
-                    DateTime q1end = new DateTime(Convert.ToInt16(dataSet.Tables[1].Rows[0]["FinancialYear"].ToString().Substring(0, 4)), 10, 30);
-                    duration = (DateTime.Now.Date - q1end);
+                    DateTime deadline = new DateTime(Convert.ToInt16(dataSet.Tables[1].Rows[0]["FinancialYear"].ToString().Substring(0, 4)), 10, 30);
+                    duration = (DateTime.Now.Date - deadline);
                 }
                 else
                 {
-                    DateTime q1end = new DateTime(Convert.ToInt16(dataSet.Tables[1].Rows[0]["FinancialYear"].ToString().Substring(0, 4)), 10, 15);
-                    duration = (DateTime.Now.Date - q1end);
+                    DateTime deadline = new DateTime(Convert.ToInt16(dataSet.Tables[1].Rows[0]["FinancialYear"].ToString().Substring(0, 4)), 10, 15);
+                    duration = (DateTime.Now.Date - deadline);
                 }
             }
 
@@ -110,13 +110,13 @@ namespace WindowsApplication1
                     // the first two characters plus everything from index 4, so FinancialYear
                     // "202324" gives 2024 here, while Q1 and Q2 take 2023 from the first four
                     // characters.
-                    DateTime q1end = new DateTime(Convert.ToInt16(dataSet.Tables[1].Rows[0]["FinancialYear"].ToString().Substring(0, 2) + dataSet.Tables[1].Rows[0]["FinancialYear"].ToString().Substring(4)), 1, 30);
-                    duration = (DateTime.Now.Date - q1end);
+                    DateTime deadline = new DateTime(Convert.ToInt16(dataSet.Tables[1].Rows[0]["FinancialYear"].ToString().Substring(0, 2) + dataSet.Tables[1].Rows[0]["FinancialYear"].ToString().Substring(4)), 1, 30);
+                    duration = (DateTime.Now.Date - deadline);
                 }
                 else
                 {
-                    DateTime q1end = new DateTime(Convert.ToInt16(dataSet.Tables[1].Rows[0]["FinancialYear"].ToString().Substring(0, 2) + dataSet.Tables[1].Rows[0]["FinancialYear"].ToString().Substring(4)), 1, 15);
-                    duration = (DateTime.Now.Date - q1end);
+                    DateTime deadline = new DateTime(Convert.ToInt16(dataSet.Tables[1].Rows[0]["FinancialYear"].ToString().Substring(0, 2) + dataSet.Tables[1].Rows[0]["FinancialYear"].ToString().Substring(4)), 1, 15);
+                    duration = (DateTime.Now.Date - deadline);
                 }
             }
 
@@ -124,8 +124,8 @@ namespace WindowsApplication1
             // 2024.
             if ((Convert.ToInt16(dataSet.Tables[1].Rows[0]["Period"].ToString().Replace("Q", "")) == 4))
             {
-                DateTime q1end = new DateTime(Convert.ToInt16(dataSet.Tables[1].Rows[0]["FinancialYear"].ToString().Substring(0, 2) + dataSet.Tables[1].Rows[0]["FinancialYear"].ToString().Substring(4)), 5, 15);
-                duration = (DateTime.Now.Date - q1end);
+                DateTime deadline = new DateTime(Convert.ToInt16(dataSet.Tables[1].Rows[0]["FinancialYear"].ToString().Substring(0, 2) + dataSet.Tables[1].Rows[0]["FinancialYear"].ToString().Substring(4)), 5, 15);
+                duration = (DateTime.Now.Date - deadline);
             }
 
             return duration.TotalDays;
