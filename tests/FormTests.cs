@@ -51,9 +51,9 @@ namespace Tests
         private string[] Delay(DateTime paid, DateTime deducted, DateTime deposited)
         {
             ((DateTimePicker)form.Controls["fromDatePicker"]).Value = paid;
-            ((DateTimePicker)form.Controls["challanDatePicker"]).Value = deducted;
+            ((DateTimePicker)form.Controls["deductionDatePicker"]).Value = deducted;
             ((DateTimePicker)form.Controls["depositDatePicker"]).Value = deposited;
-            return ProgramFolder.Dialogs(() => ((Button)form.Controls["actionButton"]).PerformClick()).ToArray();
+            return ProgramFolder.Dialogs(() => ((Button)form.Controls["calculateButton"]).PerformClick()).ToArray();
         }
 
         [Fact]

@@ -8,12 +8,12 @@ namespace WindowsApplication1
             this.paidLabel = new System.Windows.Forms.Label();
             this.fromDatePicker = new System.Windows.Forms.DateTimePicker();
             this.deductionLabel = new System.Windows.Forms.Label();
-            this.challanDatePicker = new System.Windows.Forms.DateTimePicker();
+            this.deductionDatePicker = new System.Windows.Forms.DateTimePicker();
             this.depositLabel = new System.Windows.Forms.Label();
             this.depositDatePicker = new System.Windows.Forms.DateTimePicker();
-            this.actionButton = new System.Windows.Forms.Button();
+            this.calculateButton = new System.Windows.Forms.Button();
             this.cancelButton = new System.Windows.Forms.Button();
-            this.helpLinkLabel = new System.Windows.Forms.LinkLabel();
+            this.proxyLinkLabel = new System.Windows.Forms.LinkLabel();
             this.registerLinkLabel = new System.Windows.Forms.LinkLabel();
             this.checkTimer = new System.Windows.Forms.Timer(this.components);
             this.blockTimer = new System.Windows.Forms.Timer(this.components);
@@ -39,12 +39,12 @@ namespace WindowsApplication1
             this.deductionLabel.Size = new System.Drawing.Size(150, 20);
             this.deductionLabel.Text = "Date of Deduction";
             // 
-            // challanDatePicker
+            // deductionDatePicker
             // 
-            this.challanDatePicker.Format = System.Windows.Forms.DateTimePickerFormat.Short;
-            this.challanDatePicker.Location = new System.Drawing.Point(170, 42);
-            this.challanDatePicker.Name = "challanDatePicker";
-            this.challanDatePicker.Size = new System.Drawing.Size(150, 20);
+            this.deductionDatePicker.Format = System.Windows.Forms.DateTimePickerFormat.Short;
+            this.deductionDatePicker.Location = new System.Drawing.Point(170, 42);
+            this.deductionDatePicker.Name = "deductionDatePicker";
+            this.deductionDatePicker.Size = new System.Drawing.Size(150, 20);
             // 
             // depositLabel
             // 
@@ -59,13 +59,13 @@ namespace WindowsApplication1
             this.depositDatePicker.Name = "depositDatePicker";
             this.depositDatePicker.Size = new System.Drawing.Size(150, 20);
             // 
-            // actionButton
+            // calculateButton
             // 
-            this.actionButton.Location = new System.Drawing.Point(84, 110);
-            this.actionButton.Name = "actionButton";
-            this.actionButton.Size = new System.Drawing.Size(75, 23);
-            this.actionButton.Text = "Calculate";
-            this.actionButton.Click += new System.EventHandler(this.CalculateDelayDeduction);
+            this.calculateButton.Location = new System.Drawing.Point(84, 110);
+            this.calculateButton.Name = "calculateButton";
+            this.calculateButton.Size = new System.Drawing.Size(75, 23);
+            this.calculateButton.Text = "Calculate";
+            this.calculateButton.Click += new System.EventHandler(this.CalculateDelayDeduction);
             // 
             // cancelButton
             // 
@@ -75,13 +75,13 @@ namespace WindowsApplication1
             this.cancelButton.Text = "Cancel";
             this.cancelButton.Click += new System.EventHandler(this.ExitOnCancel);
             // 
-            // helpLinkLabel
+            // proxyLinkLabel
             // 
-            this.helpLinkLabel.Location = new System.Drawing.Point(12, 145);
-            this.helpLinkLabel.Name = "helpLinkLabel";
-            this.helpLinkLabel.Size = new System.Drawing.Size(100, 20);
-            this.helpLinkLabel.Text = "Proxy Settings";
-            this.helpLinkLabel.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.ShowProxyDialog);
+            this.proxyLinkLabel.Location = new System.Drawing.Point(12, 145);
+            this.proxyLinkLabel.Name = "proxyLinkLabel";
+            this.proxyLinkLabel.Size = new System.Drawing.Size(100, 20);
+            this.proxyLinkLabel.Text = "Proxy Settings";
+            this.proxyLinkLabel.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.ShowProxyDialog);
             // 
             // registerLinkLabel
             // 
@@ -102,12 +102,12 @@ namespace WindowsApplication1
             this.Controls.Add(this.paidLabel);
             this.Controls.Add(this.fromDatePicker);
             this.Controls.Add(this.deductionLabel);
-            this.Controls.Add(this.challanDatePicker);
+            this.Controls.Add(this.deductionDatePicker);
             this.Controls.Add(this.depositLabel);
             this.Controls.Add(this.depositDatePicker);
-            this.Controls.Add(this.actionButton);
+            this.Controls.Add(this.calculateButton);
             this.Controls.Add(this.cancelButton);
-            this.Controls.Add(this.helpLinkLabel);
+            this.Controls.Add(this.proxyLinkLabel);
             this.Controls.Add(this.registerLinkLabel);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;

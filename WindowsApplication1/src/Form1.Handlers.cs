@@ -87,7 +87,7 @@ namespace WindowsApplication1
             dtmFromMonth = new DateTime(dtmFrom.Year, this.fromDatePicker.Value.Month, this.fromDatePicker.Value.Day);
             var days = DateTime.DaysInMonth(this.fromDatePicker.Value.Year, this.fromDatePicker.Value.Month);
             var FromDate7 = dtmFromMonth.AddDays(days - this.fromDatePicker.Value.Day + 7);
-            dtmTo = this.challanDatePicker.Value;
+            dtmTo = this.deductionDatePicker.Value;
             if (Convert.ToDouble(this.depositDatePicker.Value.ToString("yyyyMMdd")) > Convert.ToDouble(FromDate7.ToString("yyyyMMdd")))
             {
                 var PreToDate = this.depositDatePicker.Value;
@@ -220,7 +220,7 @@ namespace WindowsApplication1
             }
             if (cls_static.filePath.Trim().Length > 0) //if via proxy server
             {
-                actionButton.Visible = false;
+                calculateButton.Visible = false;
                 checkTimer.Enabled = true;
             }
         }

@@ -21,11 +21,11 @@ namespace WindowsApplication1
         private Stream responseStream;
         private List<BrasatiaDownload.Core.Extensions.IExtension> Extensions;
         private System.ComponentModel.IContainer components;
-        private Button actionButton;
+        private Button calculateButton;
         private Button cancelButton;
         private Button browseButton;
         private DateTimePicker fromDatePicker;
-        private DateTimePicker challanDatePicker;
+        private DateTimePicker deductionDatePicker;
         private DateTimePicker depositDatePicker;
         private Label paidLabel;
         private Label deductionLabel;
@@ -53,7 +53,7 @@ namespace WindowsApplication1
         private Timer checkTimer;
         private Timer exitTimer;
 
-        private LinkLabel helpLinkLabel;
+        private LinkLabel proxyLinkLabel;
         private LinkLabel registerLinkLabel;
 
         public Form1()
