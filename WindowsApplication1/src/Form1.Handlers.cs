@@ -90,9 +90,8 @@ namespace WindowsApplication1
             dtmTo = this.deductionDatePicker.Value;
             if (Convert.ToDouble(this.depositDatePicker.Value.ToString("yyyyMMdd")) > Convert.ToDouble(FromDate7.ToString("yyyyMMdd")))
             {
-                var PreToDate = this.depositDatePicker.Value;
-                var dtg = this.depositDatePicker.Value;
-                int months = (dtg.Year - this.fromDatePicker.Value.Year) * 12 + dtg.Month - this.fromDatePicker.Value.Month + 1;
+                var depositDate = this.depositDatePicker.Value;
+                int months = (depositDate.Year - this.fromDatePicker.Value.Year) * 12 + depositDate.Month - this.fromDatePicker.Value.Month + 1;
                 int delaydeposit = 0;
                 int delaydeduction = 0;
                 if (dtmTo.Month == dtmFromMonth.Month && dtmTo.Year == dtmFromMonth.Year)
@@ -101,13 +100,13 @@ namespace WindowsApplication1
                 }
                 else
                 {
-                    if (Convert.ToDouble(PreToDate.ToString("ddMMyyyy")) == Convert.ToDouble(dtmTo.ToString("ddMMyyyy")))
+                    if (Convert.ToDouble(depositDate.ToString("ddMMyyyy")) == Convert.ToDouble(dtmTo.ToString("ddMMyyyy")))
                     {
                         delaydeduction = months;
                     }
                     else
                     {
-                        delaydeposit = ((PreToDate.Year - dtmTo.Year) * 12 + PreToDate.Month - dtmTo.Month + 1);
+                        delaydeposit = ((depositDate.Year - dtmTo.Year) * 12 + depositDate.Month - dtmTo.Month + 1);
                         months = months - delaydeposit;
                         delaydeduction = months;
                     }
@@ -169,9 +168,9 @@ namespace WindowsApplication1
             cls_static.WriteLog(Convert.ToString(cls_static.filePath).Trim() + " -- filepath");
             if (File.Exists(Application.StartupPath + @"\config\WEBTDSADPLiveUpdate.xml"))
             {
-                var myhockeyDump = new System.Xml.XmlDocument();
-                myhockeyDump.Load(Application.StartupPath + @"\config\WEBTDSADPLiveUpdate.xml");
-                this.Text = "WEB-TDS ADP Ver-" + myhockeyDump.SelectSingleNode("webetax/ADPversion").InnerText;
+                var liveUpdateXml = new System.Xml.XmlDocument();
+                liveUpdateXml.Load(Application.StartupPath + @"\config\WEBTDSADPLiveUpdate.xml");
+                this.Text = "WEB-TDS ADP Ver-" + liveUpdateXml.SelectSingleNode("webetax/ADPversion").InnerText;
             }
             if (!cls_static.IsDemo)
             {
@@ -469,18 +468,18 @@ namespace WindowsApplication1
 
         private bool IsNewerVersionAvailable()
         {
-            string file = Application.StartupPath + @"\Config\WEBTDSADPLiveUpdate.xml";
-            string file1 = Application.StartupPath + @"\temp\WEBTDSADPLiveUpdate.xml";
-            var doc = new XmlDocument();
-            doc.XmlResolver = null;
-            var doc1 = new XmlDocument();
+            string comFile = Application.StartupPath + @"\Config\WEBTDSADPLiveUpdate.xml";
+            string webFile = Application.StartupPath + @"\temp\WEBTDSADPLiveUpdate.xml";
+            var webDoc = new XmlDocument();
+            webDoc.XmlResolver = null;
+            var comDoc = new XmlDocument();
 
             XmlNodeList webver = null;
             XmlNodeList comver = null;
 
             try
             {
-                doc.Load(file1);
+                webDoc.Load(webFile);
             }
             catch (Exception)
             {
@@ -489,17 +488,17 @@ namespace WindowsApplication1
 
             try
             {
-                doc1.Load(file);
+                comDoc.Load(comFile);
             }
             catch (Exception)
             {
                 return false;
             }
 
-            webver = doc.GetElementsByTagName("ADPversion");
+            webver = webDoc.GetElementsByTagName("ADPversion");
             double web = (double.Parse(webver[0].InnerText));
 
-            comver = doc1.GetElementsByTagName("ADPversion");
+            comver = comDoc.GetElementsByTagName("ADPversion");
             double com = (double.Parse(comver[0].InnerText));
 
             if (web <= com)
