@@ -45,7 +45,7 @@ namespace WindowsApplication1
             }
             catch (Exception ex)
             {
-                DialogResult result = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
             return false;
         }
@@ -112,7 +112,7 @@ namespace WindowsApplication1
                     }
                 }
                 MessageBox.Show("delaydeduction = " + delaydeduction.ToString());
-                DialogResult msgdlg = MessageBox.Show("delaydeposit = " + delaydeposit.ToString());
+                MessageBox.Show("delaydeposit = " + delaydeposit.ToString());
             }
         }
 
@@ -164,8 +164,8 @@ namespace WindowsApplication1
             }
             this.Extensions = new List<IExtension>();
             this.Extensions.Add(new BrasatiaDownload.Extension.Protocols.HttpFtpProtocolExtension());
-            cls_static.WriteLog(MaskValue(Convert.ToString(cls_static.cdkey).Trim()) + " -- cdkey");
-            cls_static.WriteLog(Convert.ToString(cls_static.filePath).Trim() + " -- filepath");
+            cls_static.WriteLog(MaskValue(cls_static.cdkey.Trim()) + " -- cdkey");
+            cls_static.WriteLog(cls_static.filePath.Trim() + " -- filepath");
             if (File.Exists(Application.StartupPath + @"\config\WEBTDSADPLiveUpdate.xml"))
             {
                 var liveUpdateXml = new System.Xml.XmlDocument();
@@ -527,7 +527,7 @@ namespace WindowsApplication1
                     {
                         DirectoryInfo objDir = new DirectoryInfo(Application.StartupPath + "\\Temp");
                         objDir.Delete(true);
-                        DirectoryInfo direinfo = Directory.CreateDirectory(Application.StartupPath + @"\Temp");
+                        Directory.CreateDirectory(Application.StartupPath + @"\Temp");
                     }
                     catch (Exception)
                     {
@@ -538,7 +538,7 @@ namespace WindowsApplication1
                 {
                     try
                     {
-                        DirectoryInfo direinfo = Directory.CreateDirectory(Application.StartupPath + @"\Temp");
+                        Directory.CreateDirectory(Application.StartupPath + @"\Temp");
                     }
                     catch (Exception)
                     {
@@ -573,7 +573,7 @@ namespace WindowsApplication1
             }
             ResourceLocation rl = new ResourceLocation();
             rl.URL = dwnld_url;
-            var d = DownloadManager.Instance.Add_BackGround(rl, ((ResourceLocation[])null), dwnld_path, 25, true);
+            var d = DownloadManager.Instance.Add_BackGround(rl, null, dwnld_path, 25, true);
             System.Threading.Thread.Sleep(1000);
             bool isDownloadFinished;
             DownloaderState _DownloaderState;
@@ -945,7 +945,7 @@ namespace WindowsApplication1
 
             this.Hide();
             frm_Proxy objfrmpro = frm_Proxy.getObj();
-            DialogResult msgdlg = objfrmpro.ShowDialog();
+            objfrmpro.ShowDialog();
             this.Show();
             return;
         }

@@ -10,7 +10,7 @@ namespace WindowsApplication1
         private static frm_Proxy obj;
         private static readonly string[] nodeNames = { "name", "port", "username", "password", "domain" };
         private static readonly string[] captions = { "Server", "Port", "User name", "Password", "Domain" };
-        private TextBox[] valueTextBoxes = new TextBox[5];
+        private TextBox[] valueTextBoxes = new TextBox[nodeNames.Length];
         private Button saveButton;
         private Button cancelButton;
 
