@@ -603,7 +603,7 @@ namespace WindowsApplication1
 			return functionReturnValue;
 		}
 
-        #region New Code for getting the mysql port
+        #region MySQL port
         private static string GetMySqlPort()
         {
             string s = null;
